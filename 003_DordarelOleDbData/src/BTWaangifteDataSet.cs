@@ -9,10 +9,6 @@ namespace Dordarel.OleDbData
     {
         public class AangeverDataTable : AangeverTable<AangeverRow>
         {
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new AangeverRow(builder);
-            }
         }
 
         public class AangeverRow : AangeverRowBase
@@ -28,11 +24,6 @@ namespace Dordarel.OleDbData
             {
                 AddColumns(typeof(double), "D0 D1 D2 D3 D44 D45 D46 D47 D48 D49 D54 D55 D56 D57 D59 D61 D62 D63 D64 D71 D72 D81 D82 D83 D84 D85 D86 D87 D88 D91");
                 AddColumns(typeof(bool), "ClientListingNihil Terugbetaling Betaalformulieren");
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new BTWaangifteRow(builder);
             }
         }
 

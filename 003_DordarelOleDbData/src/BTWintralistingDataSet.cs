@@ -10,10 +10,6 @@ namespace Dordarel.OleDbData
     {
         public class AangeverDataTable : AangeverTable<AangeverRow>
         {
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new AangeverRow(builder);
-            }
         }
 
         public class AangeverRow : AangeverRowBase
@@ -27,11 +23,6 @@ namespace Dordarel.OleDbData
         {
             public BTWintralistingDataTable() : base("BTWintralisting")
             {
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new BTWintralistingRow(builder);
             }
         }
 
@@ -50,11 +41,6 @@ namespace Dordarel.OleDbData
             {
                 AddColumns(typeof(string), "BTWnr Code");
                 AddColumns(typeof(double), "Omzet");
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new BTWintralistingDetailRow(builder);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using System.Reflection;
 
 namespace Dordarel.OleDbData
 {
@@ -33,6 +34,14 @@ namespace Dordarel.OleDbData
         protected override Type GetRowType()
         {
             return typeof(TRow);
+        }
+
+        /// <summary>
+        /// Calls the row type's constructor that takes the DataRowBuilder.
+        /// </summary>
+        protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+        {
+            return (DataRow)Activator.CreateInstance(typeof(TRow), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { builder }, null);
         }
     }
 
@@ -96,7 +105,24 @@ namespace Dordarel.OleDbData
         }
     }
 
-    public abstract class AangeverRowBase : TypedRow
+    /// <summary>
+    /// The name and address columns that a filer, a VAT return and an intralisting share.
+    /// </summary>
+    public abstract class AdresRow : TypedRow
+    {
+        protected AdresRow(DataRowBuilder builder) : base(builder)
+        {
+        }
+
+        public string Naam { get { return Get<string>("Naam"); } }
+        public string Adres { get { return Get<string>("Adres"); } }
+        public string Postnr { get { return Get<string>("Postnr"); } }
+        public string Gemeente { get { return Get<string>("Gemeente"); } }
+        public string eMail { get { return Get<string>("eMail"); } }
+        public string Telefoonnr { get { return Get<string>("Telefoonnr"); } }
+    }
+
+    public abstract class AangeverRowBase : AdresRow
     {
         protected AangeverRowBase(DataRowBuilder builder) : base(builder)
         {
@@ -104,12 +130,6 @@ namespace Dordarel.OleDbData
 
         public int AangeverID { get { return Get<int>("AangeverID"); } }
         public string BTWnr_aangever { get { return GetOrNull("BTWnr_aangever"); } }
-        public string Naam { get { return Get<string>("Naam"); } }
-        public string Adres { get { return Get<string>("Adres"); } }
-        public string Postnr { get { return Get<string>("Postnr"); } }
-        public string Gemeente { get { return Get<string>("Gemeente"); } }
-        public string eMail { get { return Get<string>("eMail"); } }
-        public string Telefoonnr { get { return Get<string>("Telefoonnr"); } }
         public string LaatsteAangifteBestand
         {
             get { return GetOrNull("LaatsteAangifteBestand"); }
@@ -117,19 +137,13 @@ namespace Dordarel.OleDbData
         }
     }
 
-    public abstract class PeriodeRow : TypedRow
+    public abstract class PeriodeRow : AdresRow
     {
         protected PeriodeRow(DataRowBuilder builder) : base(builder)
         {
         }
 
         public string BTWnr { get { return Get<string>("BTWnr"); } }
-        public string Naam { get { return Get<string>("Naam"); } }
-        public string Adres { get { return Get<string>("Adres"); } }
-        public string Postnr { get { return Get<string>("Postnr"); } }
-        public string Gemeente { get { return Get<string>("Gemeente"); } }
-        public string eMail { get { return Get<string>("eMail"); } }
-        public string Telefoonnr { get { return Get<string>("Telefoonnr"); } }
         public string ReferentieOntvangstbewijs { get { return Get<string>("ReferentieOntvangstbewijs"); } }
         public int Kwartaal { get { return Get<int>("Kwartaal"); } }
         public int Maand { get { return Get<int>("Maand"); } }
