@@ -180,7 +180,7 @@ namespace Dordarel.OleDbData
         private OleDbDataAdapter adapter = new OleDbDataAdapter();
         private string selectCommandText;
 
-        /// <param name="selectCommandText">SELECT … FROM …, to which each Fill adds its WHERE clause.</param>
+        /// <param name="selectCommandText">SELECT … FROM …, to which each Fill adds the rest of its query.</param>
         /// <param name="updateCommandText">UPDATE … SET … WHERE, with one ? for each of updateColumns.</param>
         internal TableAdapterBase(string selectCommandText, string updateCommandText, params string[] updateColumns)
         {
