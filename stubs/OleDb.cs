@@ -2,13 +2,12 @@
 // NotImplementedException): only the members the TableAdapters call, handing on to
 // Microsoft.Data.Sqlite. The .mdb files are SQLite files made from the shipped schema scripts.
 using System.Collections.Generic;
-using System.Data;
 using System.Text;
 using Microsoft.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-    internal enum OleDbType { Integer, Boolean, VarWChar }
+    internal enum OleDbType { Integer, VarWChar }
 
     internal class OleDbConnection
     {
