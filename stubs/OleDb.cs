@@ -15,6 +15,7 @@ namespace System.Data.OleDb
 
         /// <summary>
         /// Opens the existing file named by Data Source=; a missing file is an error, as with Jet.
+        /// Unpooled, so a relative Data Source is found from the working folder of each Open.
         /// </summary>
         internal SqliteConnection Open()
         {
@@ -22,7 +23,7 @@ namespace System.Data.OleDb
             foreach (string deel in ConnectionString.Split(';'))
                 if (deel.Trim().StartsWith("Data Source=", StringComparison.OrdinalIgnoreCase))
                     dataSource = deel.Trim().Substring("Data Source=".Length);
-            SqliteConnection connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = dataSource, Mode = SqliteOpenMode.ReadWrite }.ToString());
+            SqliteConnection connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = dataSource, Mode = SqliteOpenMode.ReadWrite, Pooling = false }.ToString());
             connection.Open();
             return connection;
         }

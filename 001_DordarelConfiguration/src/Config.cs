@@ -178,7 +178,7 @@ namespace Dordarel.Configuration
 
         private string GetStringKeyFromObject(string key)
         {
-            // GetValue returns null for a missing value name, so a missing key also ends in this
+            // GetKeyFromRegistry returns null for a missing key or value name, so both end in this
             // exception.
             string keyStringFromRegistry = GetKeyFromRegistry(key) as string;
             if (keyStringFromRegistry == null)
@@ -192,8 +192,11 @@ namespace Dordarel.Configuration
 
         private object GetKeyFromRegistry(string key)
         {
-            RegistryKey regKey = GetDatabaseRegistryKey();
-            return regKey.GetValue(key);
+            // A missing key gives null, like a missing value name.
+            using (RegistryKey regKey = GetDatabaseRegistryKey())
+            {
+                return regKey == null ? null : regKey.GetValue(key);
+            }
         }
 
         RegistryKey GetDatabaseRegistryKey()

@@ -61,6 +61,7 @@ namespace Dordarel.OleDbData {
               }
               catch (System.Exception)
               {
+                  throw;
               }
         }
 

@@ -71,6 +71,7 @@ namespace Dordarel.OleDbData {
               }
               catch (System.Exception)
               {
+                  throw;
               }
         }
 

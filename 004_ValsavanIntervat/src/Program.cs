@@ -9,7 +9,7 @@ namespace Valsavan_e.Intervat
 {
     /// <summary>
     /// Makes the VAT return or intralisting file of one filer from the database. The results are
-    /// the XML file in the XML folder, the flags in the database and errors in the log.
+    /// the XML file in the XML folder and the flags in the database; a failure ends with exit code 1.
     /// </summary>
     class Program
     {
@@ -25,19 +25,28 @@ namespace Valsavan_e.Intervat
             }
 
             Config.Instance.SetConfigMode(ConfigMode.Auto);
-            if (args[0] == "aangifte")
+            try
             {
-                BtwAangifteDataController controller = new BtwAangifteDataController();
-                BTWaangifteDataSet.AangeverRow aangever = controller.GetAangever().FirstOrDefault(a => a.AangeverID == aangeverID);
-                new IntervatBtwAangifteBuilder(controller).Create(aangever, controller.GetBTWaangifte(aangeverID, beginID, endID, gebruikersID));
-                controller.Update();
+                if (args[0] == "aangifte")
+                {
+                    BtwAangifteDataController controller = new BtwAangifteDataController();
+                    BTWaangifteDataSet.AangeverRow aangever = controller.GetAangever().FirstOrDefault(a => a.AangeverID == aangeverID);
+                    new IntervatBtwAangifteBuilder(controller).Create(aangever, controller.GetBTWaangifte(aangeverID, beginID, endID, gebruikersID));
+                    controller.Update();
+                }
+                else
+                {
+                    BtwIntralistingDataController controller = new BtwIntralistingDataController();
+                    BTWintralistingDataSet.AangeverRow aangever = controller.GetAangever().FirstOrDefault(a => a.AangeverID == aangeverID);
+                    new IntervatBTWintralistingBuilder(controller).Create(aangever, controller.GetBtwIntralisting(aangeverID, beginID, endID, gebruikersID));
+                    controller.Update();
+                }
             }
-            else
+            catch (Exception e)
             {
-                BtwIntralistingDataController controller = new BtwIntralistingDataController();
-                BTWintralistingDataSet.AangeverRow aangever = controller.GetAangever().FirstOrDefault(a => a.AangeverID == aangeverID);
-                new IntervatBTWintralistingBuilder(controller).Create(aangever, controller.GetBtwIntralisting(aangeverID, beginID, endID, gebruikersID));
-                controller.Update();
+                // The builders have logged their own errors; after a failure nothing is saved.
+                Console.Error.WriteLine(e.Message);
+                return 1;
             }
             return 0;
         }

@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.Schema;
 using Dordarel.Configuration;
 using Dordarel.Intervat;
 using Dordarel.Intervat.XML;
@@ -59,43 +61,60 @@ namespace Dordarel.Tests
         }
 
         [Fact]
-        public void AangifteWithBothQuarterAndMonthWritesNoFileAndLogsWhy()
+        public void AangifteWithBothQuarterAndMonthWritesNoFileAndLogsWhyAndOneWithoutAmountsFlagsNothing()
         {
             using (Werkmap werkmap = new Werkmap())
             {
                 LogDordarel.Instance.Close();
-                CreateAangifte(4, 4);
+                Assert.Throws<ArgumentException>(() => CreateAangifte(4, 4));
 
                 Assert.Null(werkmap.XmlBestand("BtwAangifte"));
                 Assert.Contains("BTW-aangifte bevat zowel kwartaal als maand", Werkmap.Log());
+
+                // Without amounts the return fails the schema once the file is written.
+                werkmap.Sql("BTWaangifte", "UPDATE BTWaangifte SET Maand = NULL, D3 = NULL WHERE BTWaangifteID = @0", 4);
+                BtwAangifteDataController controller = new BtwAangifteDataController();
+                BTWaangifteDataSet.AangeverRow aangever = controller.GetAangever().First();
+                BTWaangifteDataSet.BTWaangifteDataTable aangiften = controller.GetBTWaangifte(1, 4, 4, 0);
+                Assert.Throws<XmlSchemaValidationException>(() => new IntervatBtwAangifteBuilder(controller).Create(aangever, aangiften));
+                Assert.False(aangiften.First().Verwerkt);
+                Assert.Null(aangever.LaatsteAangifteBestand);
             }
         }
 
         [Fact]
-        public void IntralistingSumsRoundedAmountsRestartsClientNumbersAndKeepsAnUnknownCountry()
+        public void IntralistingSumsRoundedAmountsRestartsClientNumbersAndRefusesAnUnknownCountryOrCode()
         {
             using (Werkmap werkmap = new Werkmap())
             {
-                LogDordarel.Instance.Close();
                 CreateIntralisting(1, 2);
 
                 XElement[] listings = XElement.Load(werkmap.XmlBestand("BtwIntralisting")).Elements(ico + "IntraListing").ToArray();
                 Assert.Equal(new[] { "20.00", "6" }, listings.Select(l => (string)l.Attribute("AmountSum")));
                 Assert.Equal(new[] { "1", "2" }, listings[1].Elements(ico + "IntraClient").Select(c => (string)c.Attribute("SequenceNumber")));
                 Assert.Equal("123", listings[1].Element(ico + "IntraClient").Element(ico + "CompanyVATNumber").Value);
-                Assert.Contains("XX", Werkmap.Log());
+
+                werkmap.Sql("BTWintralisting", "UPDATE BTWintralistingDetail SET BTWnr = @0 WHERE BTWintralistingDetailID = @1", "123456789B01", 3);
+                Assert.Throws<ArgumentException>(() => CreateIntralisting(1, 2));
+                werkmap.Sql("BTWintralisting", "UPDATE BTWintralistingDetail SET BTWnr = @0, Code = @1 WHERE BTWintralistingDetailID = @2", "FR123", "t", 3);
+                Assert.Throws<ArgumentException>(() => CreateIntralisting(1, 2));
             }
         }
 
         [Fact]
-        public void IntralistingWithoutClientsFailsValidationAndLogsWhy()
+        public void IntralistingWithoutClientsFailsValidationLogsWhyAndFlagsNothing()
         {
             using (new Werkmap())
             {
                 LogDordarel.Instance.Close();
-                CreateIntralisting(3, 3);
+                BtwIntralistingDataController controller = new BtwIntralistingDataController();
+                BTWintralistingDataSet.AangeverRow aangever = controller.GetAangever().First();
+                BTWintralistingDataSet.BTWintralistingDataTable listings = controller.GetBtwIntralisting(1, 3, 3, 0);
+                Assert.Throws<XmlSchemaValidationException>(() => new IntervatBTWintralistingBuilder(controller).Create(aangever, listings));
 
                 Assert.Contains("ClientsNbr", Werkmap.Log());
+                Assert.False(listings.First().Verwerkt);
+                Assert.Null(aangever.LaatsteAangifteBestand);
             }
         }
     }

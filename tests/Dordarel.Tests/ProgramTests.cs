@@ -21,6 +21,8 @@ namespace Dordarel.Tests
                 Assert.Equal("2", (string)consignment.Attribute("VATDeclarationsNbr"));
                 Assert.Equal("1", consignment.Element(vat + "VATDeclaration").Element(vat + "Period").Element(vat + "Quarter").Value);
                 Assert.Equal("3", consignment.Elements(vat + "VATDeclaration").Last().Element(vat + "Period").Element(vat + "Month").Value);
+                // A failing return ends with 1 and saves nothing.
+                Assert.Equal(1, werkmap.Start("aangifte 1 4 4"));
                 Assert.Equal("1,2", werkmap.Sql("BTWaangifte", "SELECT group_concat(BTWaangifteID) FROM BTWaangifte WHERE Verwerkt = 1"));
                 Assert.Equal(@".\" + Path.GetFileName(bestand), werkmap.Sql("BTWaangifte", "SELECT LaatsteAangifteBestand FROM Aangever WHERE AangeverID = 1"));
             }
@@ -43,6 +45,8 @@ namespace Dordarel.Tests
                 XElement client = listing.Element(ico + "IntraClient");
                 Assert.Equal("NL", (string)client.Element(ico + "CompanyVATNumber").Attribute("issuedBy"));
                 Assert.Equal("123456789B01", client.Element(ico + "CompanyVATNumber").Value);
+                // A listing that fails the schema ends with 1 and saves nothing.
+                Assert.Equal(1, werkmap.Start("intralisting 1 3 3"));
                 Assert.Equal("1,2", werkmap.Sql("BTWintralisting", "SELECT group_concat(BTWintralistingID) FROM BTWintralisting WHERE Verwerkt = 1"));
                 Assert.Equal(@".\" + Path.GetFileName(bestand), werkmap.Sql("BTWintralisting", "SELECT LaatsteAangifteBestand FROM Aangever WHERE AangeverID = 1"));
             }

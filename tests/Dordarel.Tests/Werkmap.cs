@@ -46,7 +46,7 @@ namespace Dordarel.Tests
                 3, 1, 1, "BE0123456789", null, 6, 2025);
             Insert("BTWintralisting", "BTWintralistingDetail", "BTWintralistingID, BTWnr, Omzet, Code",
                 1, "nl123456789B01", 10.005, "L", 1, "DE123456789", 10.005, "S",
-                2, "XX123", 5, "T", 2, "EL123456789", 1, "L");
+                2, "FR123", 5, "T", 2, "EL123456789", 1, "L");
         }
 
         public object Sql(string database, string sql, params object[] waarden)

@@ -55,8 +55,8 @@ namespace Dordarel.Intervat.XML
 
         /// <summary>
         /// Builds one consignment holding every row of btwAangiften and writes it to a single file.
-        /// Any exception, including the period checks, is caught and only its message logged, so
-        /// the caller gets no signal and the file may not exist.
+        /// Any exception, including the period checks, is logged and passed on to the caller. The
+        /// rows are flagged and the file recorded only once the file is written and valid.
         /// </summary>
         public void Create(BTWaangifteDataSet.AangeverRow aangever, BTWaangifteDataSet.BTWaangifteDataTable btwAangiften)
         {
@@ -87,9 +87,6 @@ namespace Dordarel.Intervat.XML
                     if (i == 0)
                         aangeverNr = new BtwNumber(aangifte.BTWnr);
                     vATConsignment.VATDeclaration[i] = BuildVATDeclaration(i + 1, aangifte);
-                    // Rows are flagged as processed before the file is written, so a failure later
-                    // in this method leaves them flagged.
-                    aangifte.Verwerkt = true;
                     i++;
                 }
 
@@ -104,20 +101,23 @@ namespace Dordarel.Intervat.XML
                 // added, e.g. "Out\" with number BE0123456789 gives
                 // "Out\BtwAangifte-0123456789-<reference>.xml".
                 string fileToPath = xmlPath.TrimEnd('\\', '\t', '\n', '\r') + @"\BtwAangifte-" + aangeverNrDigits + "-" + vATConsignment.RepresentativeReference + @".xml";
-                // Recorded before the file is created, so it is set even when writing fails.
-                aangever.LaatsteAangifteBestand = fileToPath;
                 // FileMode.Create overwrites an existing file of the same name.
-                FileStream fs = new FileStream(fileToPath, FileMode.Create, FileAccess.ReadWrite);
-                xmlBuilder.Build(fs);
-                // Takes the still-open stream, so it has to sit after Build and before Close.
-                xmlBuilder.Validate(fs);
-                fs.Close();
+                using (FileStream fs = new FileStream(fileToPath, FileMode.Create, FileAccess.ReadWrite))
+                {
+                    xmlBuilder.Build(fs);
+                    // Takes the still-open stream, so it has to sit after Build, inside the using.
+                    xmlBuilder.Validate(fs);
+                }
+                foreach (BTWaangifteDataSet.BTWaangifteRow aangifte in btwAangiften)
+                    aangifte.Verwerkt = true;
+                aangever.LaatsteAangifteBestand = fileToPath;
 
 
             }
             catch (Exception e)
             {
                 LogDordarel.Instance.Write(e.Message);
+                throw;
             }
             
         }

@@ -54,8 +54,8 @@ namespace Dordarel.Intervat.XML2
 
         /// <summary>
         /// Builds one consignment holding every listing row, each with its client rows, and writes
-        /// it to a single file. Any exception is caught and only its message logged, so the caller
-        /// gets no signal.
+        /// it to a single file. Any exception is logged and passed on to the caller; the listings are
+        /// flagged and the file recorded only once the file is written and valid.
         /// </summary>
         public void Create(BTWintralistingDataSet.AangeverRow aangever, BTWintralistingDataSet.BTWintralistingDataTable bTWListings)
         {
@@ -101,9 +101,6 @@ namespace Dordarel.Intervat.XML2
                         }
                     }
                     intraConsignment.IntraListing[i] = listing;
-                    // Flagged before the file is written, so a later failure leaves the rows
-                    // flagged.
-                    btwListing.Verwerkt = true;
                     i++;
                 }
 
@@ -120,19 +117,22 @@ namespace Dordarel.Intervat.XML2
                     // Same folder and naming as the VAT return but prefixed BtwIntralisting; a
                     // second run in the same second for the same number overwrites the file.
                     string filetoPath = xmlPath.TrimEnd('\\', '\t', '\n', '\r') + @"\BtwIntralisting-" + aangeverNrDigits + @"-" + intraConsignment.RepresentativeReference + @".xml";
-                    // Recorded before the file is created, so it is set even when writing fails.
+                    using (FileStream fs = new FileStream(filetoPath, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        xmlBuilder.Build(fs);
+                        // Takes the still-open stream, so it has to sit after Build, inside the using.
+                        xmlBuilder.Validate(fs);
+                    }
+                    foreach (BTWintralistingDataSet.BTWintralistingRow btwListing in bTWListings)
+                        btwListing.Verwerkt = true;
                     aangever.LaatsteAangifteBestand = filetoPath;
-                    FileStream fs = new FileStream(filetoPath, FileMode.Create, FileAccess.ReadWrite);
-                    xmlBuilder.Build(fs);
-                    // Takes the still-open stream, so it has to sit between Build and Close.
-                    xmlBuilder.Validate(fs);
-                    fs.Close();
                 }
 
             }
             catch (Exception e)
             {
                 LogDordarel.Instance.Write(e.Message);
+                throw;
             }
 
         }
@@ -244,9 +244,9 @@ namespace Dordarel.Intervat.XML2
         }
 
         /// <summary>
-        /// i is the 1-based position within its listing and restarts at 1 for each listing. Parse
-        /// failures for country or code are logged and the field keeps its default, so the client
-        /// is still written.
+        /// i is the 1-based position within its listing and restarts at 1 for each listing. A country
+        /// or code that is not a member of its list is logged and passed on, so no client is written
+        /// with a default in its place.
         /// </summary>
         private IntraClient_Type BuildClient(BTWintralistingDataSet.BTWintralistingDetailRow btwlistingDetail, int i)
         {
@@ -258,13 +258,16 @@ namespace Dordarel.Intervat.XML2
             try
             {
                 // BtwNumber upper-cases the prefix, which matters because Enum.Parse is
-                // case-sensitive here. A numeric prefix such as "01" parses as a number instead of
-                // failing.
+                // case-sensitive here. IsDefined turns away a numeric prefix such as "01", which
+                // Enum.Parse would take as a number.
+                if (!Enum.IsDefined(typeof(MSCountryCodeExclBE), btwNr.GetBtwNr_IsoCode()))
+                    throw new ArgumentException("Intralisting klant heeft geen landcode van een andere lidstaat: " + btwNr);
                 vatnr.issuedBy = (MSCountryCodeExclBE)Enum.Parse(typeof(MSCountryCodeExclBE), btwNr.GetBtwNr_IsoCode());
             }
             catch (Exception e)
             {
                 LogDordarel.Instance.Write(e.Message);
+                throw;
             }
             client.CompanyVATNumber = vatnr;
             if (!btwlistingDetail.IsOmzetNull())
@@ -277,6 +280,7 @@ namespace Dordarel.Intervat.XML2
             catch (Exception e)
             {
                 LogDordarel.Instance.Write(e.Message);
+                throw;
             }
 
 
