@@ -192,7 +192,6 @@ namespace Dordarel.Configuration
 
         private object GetKeyFromRegistry(string key)
         {
-            // A missing key gives null, like a missing value name.
             using (RegistryKey regKey = GetDatabaseRegistryKey())
             {
                 return regKey == null ? null : regKey.GetValue(key);
