@@ -26,7 +26,7 @@ namespace Dordarel.Tests
             Directory.CreateDirectory(Pad);
             Environment.CurrentDirectory = Pad;
             foreach (string database in new[] { "BTWaangifte", "BTWintralisting" })
-                Sql(database, File.ReadAllText(Path.Combine(bin, "../../../../../003_DordarelOleDbData/src/" + database + ".sql")));
+                Sql(database, File.ReadAllText(Path.Combine(bin, "../../../../../Dordarel.OleDbData/src/" + database + ".sql")));
 
             const string aangever = "AangeverID, BTWnr_aangever, Naam, Adres, Postnr, Gemeente, eMail, Telefoonnr";
             object[] aangevers = { 1, "BE0999.888.777", "Boekhouder NV", "Markt 2", "2000", "Antwerpen", "bh@nv.be", "03/111.22.33", 2, null, "Ander", "Straat 3", "9000", "Gent", "a@b.be", "09" };
