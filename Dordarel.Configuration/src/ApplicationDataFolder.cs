@@ -33,10 +33,10 @@ namespace Dordarel.Configuration
 
         public static string GetDossierDataPath(string dossier)
         {
-            string myDocuments = GetDataPath();
+            string dataPath = GetDataPath();
             // An absolute dossier path replaces the data folder entirely, because Path.Combine
             // discards earlier parts.
-            string dossierData = Path.Combine(myDocuments, dossier);
+            string dossierData = Path.Combine(dataPath, dossier);
             if (!Directory.Exists(dossierData))
             {
                 Directory.CreateDirectory(dossierData);

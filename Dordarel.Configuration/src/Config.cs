@@ -42,8 +42,8 @@ namespace Dordarel.Configuration
                 else
                 {
                     // Each read reopens the exe config file, so nothing is cached between calls.
-                    System.Configuration.Configuration rootWebConfig1 = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                    return rootWebConfig1.AppSettings.Settings["AangifteXmlPath"].Value;
+                    System.Configuration.Configuration exeConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                    return exeConfig.AppSettings.Settings["AangifteXmlPath"].Value;
                 }
             }
         }
@@ -68,8 +68,7 @@ namespace Dordarel.Configuration
                 }
                 else
                 {
-                    string connectionStringFromConfig = GetBtwAangifteConnectionStringFromConfig();
-                    return connectionStringFromConfig;
+                    return GetBtwAangifteConnectionStringFromConfig();
                 }
             }
         }
@@ -93,8 +92,7 @@ namespace Dordarel.Configuration
                 }
                 else
                 {
-                    string connectionStringFromConfig = GetBtwListingConnectionStringFromConfig();
-                    return connectionStringFromConfig;
+                    return GetBtwListingConnectionStringFromConfig();
                 }
             }
         }
@@ -118,44 +116,37 @@ namespace Dordarel.Configuration
                 }
                 else
                 {
-                    string connectionStringFromConfig = GetBTWintralistingConnectionStringFromConfig();
-                    return connectionStringFromConfig;
+                    return GetBTWintralistingConnectionStringFromConfig();
                 }
             }
         }
         
         private string GetBtwListingConnectionStringFromConfig()
         {
-            System.Configuration.Configuration rootWebConfig1 = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            ConnectionStringSettings connString;
-            connString = rootWebConfig1.ConnectionStrings.ConnectionStrings["Dordarel.Data.Properties.Settings.BTWlistingConnectionString"];
-            return connString.ConnectionString;
+            System.Configuration.Configuration exeConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            return exeConfig.ConnectionStrings.ConnectionStrings["Dordarel.Data.Properties.Settings.BTWlistingConnectionString"].ConnectionString;
         }
 
         private string GetBTWintralistingConnectionStringFromConfig()
         {
-            System.Configuration.Configuration rootWebConfig1 = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            ConnectionStringSettings connString;
-            connString = rootWebConfig1.ConnectionStrings.ConnectionStrings["Dordarel.Data.Properties.Settings.BTWintralistingConnectionString"];
-            return connString.ConnectionString;
+            System.Configuration.Configuration exeConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            return exeConfig.ConnectionStrings.ConnectionStrings["Dordarel.Data.Properties.Settings.BTWintralistingConnectionString"].ConnectionString;
         }
 
         private string GetBtwAangifteConnectionStringFromConfig()
         {
-            System.Configuration.Configuration rootWebConfig1 = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            ConnectionStringSettings connString;
-            connString = rootWebConfig1.ConnectionStrings.ConnectionStrings["Dordarel.Data.Properties.Settings.BTWaangifteConnectionString"];
-            return connString.ConnectionString;
+            System.Configuration.Configuration exeConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            return exeConfig.ConnectionStrings.ConnectionStrings["Dordarel.Data.Properties.Settings.BTWaangifteConnectionString"].ConnectionString;
         }
 
         public void SetConfigMode(ConfigMode configMode)
         {
             if (configMode == ConfigMode.Auto)
             {
-                System.Configuration.Configuration rootWebConfig1 = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                System.Configuration.Configuration exeConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
                 // ConfigFromRegistry must be "true" or "false" in any case; Boolean.Parse throws
                 // FormatException on anything else.
-                bool configFromRegistry = Boolean.Parse((rootWebConfig1.AppSettings.Settings["ConfigFromRegistry"].Value.ToLower()));
+                bool configFromRegistry = Boolean.Parse(exeConfig.AppSettings.Settings["ConfigFromRegistry"].Value.ToLower());
                 if(configFromRegistry)
                     this.configMode = ConfigMode.Registry;
                 else
@@ -201,8 +192,7 @@ namespace Dordarel.Configuration
         RegistryKey GetDatabaseRegistryKey()
         {
             // This opens the key read-only under the current user's hive.
-            RegistryKey dordarelKey = Registry.CurrentUser.OpenSubKey(@"Software\VB and VBA Program Settings\Valsavan-e\Database");
-            return dordarelKey;
+            return Registry.CurrentUser.OpenSubKey(@"Software\VB and VBA Program Settings\Valsavan-e\Database");
         }
     }
 }
