@@ -54,8 +54,7 @@ namespace Dordarel.Intervat
         private string FilterBtwNr(string value) {
             if (value == null) return null;
             if (value == "") return "";
-            string value2 = value.Substring(0, 2).ToUpper() + value.Substring(2).Replace(".", "").Replace("-", "");
-            return value2;
+            return value.Substring(0, 2).ToUpper() + value.Substring(2).Replace(".", "").Replace("-", "");
         }
     }
 }

@@ -146,8 +146,7 @@ namespace Dordarel.Intervat.XML
             representative.EmailAddress = aangever.eMail;
             // Keeps digit characters only, e.g. "+32 (0)9 123.45.67" becomes "32091234567".
             // char.IsNumber also accepts other Unicode numerals such as superscripts.
-            string telefoonnr = aangever.Telefoonnr.ToCharArray().ToList().Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
-            representative.Phone = telefoonnr;
+            representative.Phone = aangever.Telefoonnr.Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
 
 
             return representative;
@@ -183,8 +182,7 @@ namespace Dordarel.Intervat.XML
                 declarant.EmailAddress = btwAangifte.eMail;
             if (!btwAangifte.IsTelefoonnrNull() && btwAangifte.Telefoonnr != "")
             {
-                string telefoonnr = btwAangifte.Telefoonnr.ToCharArray().ToList().Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
-                declarant.Phone = telefoonnr;
+                declarant.Phone = btwAangifte.Telefoonnr.Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
             }
             vATDeclaration.Declarant = declarant;
             vATDeclaration.Period = BuildPeriode(btwAangifte);
@@ -223,10 +221,9 @@ namespace Dordarel.Intervat.XML
             else if(voldoet == 2)
                 throw new ArgumentException("BTW-aangifte bevat zowel kwartaal als maand");
             
-            // Goes through the string form into an unsigned value, so a negative year throws
-            // OverflowException.
+            // Converted to an unsigned value, so a negative year throws OverflowException.
             if(!btwAangifte.IsJaarNull())
-                vATPeriod.Year = vATPeriod.Year = Convert.ToUInt64(btwAangifte.Jaar.ToString());
+                vATPeriod.Year = Convert.ToUInt64(btwAangifte.Jaar);
             else
                 throw new ArgumentException("BTW-aangifte bevat geen jaar");
 

@@ -104,29 +104,27 @@ namespace Dordarel.Intervat.XML2
                     i++;
                 }
 
+                string xmlPath = Config.Instance.XmlPath;
+                // A representative number takes precedence over the first listing's number for
+                // the file name; with neither, GetBtwNrDigits throws and no file is written.
+                if (aangever.BTWnr_aangever != null && aangever.BTWnr_aangever != "")
+                    aangeverNr = new BtwNumber(aangever.BTWnr_aangever);
+                string aangeverNrDigits = aangeverNr.GetBtwNrDigits();
+
+
+                BTWintralistingXmlBuilder xmlBuilder = new BTWintralistingXmlBuilder(intraConsignment);
+                // Same folder and naming as the VAT return but prefixed BtwIntralisting; a
+                // second run in the same second for the same number overwrites the file.
+                string filetoPath = xmlPath.TrimEnd('\\', '\t', '\n', '\r') + @"\BtwIntralisting-" + aangeverNrDigits + @"-" + intraConsignment.RepresentativeReference + @".xml";
+                using (FileStream fs = new FileStream(filetoPath, FileMode.Create, FileAccess.ReadWrite))
                 {
-                    string xmlPath = Config.Instance.XmlPath;
-                    // A representative number takes precedence over the first listing's number for
-                    // the file name; with neither, GetBtwNrDigits throws and no file is written.
-                    if (aangever.BTWnr_aangever != null && aangever.BTWnr_aangever != "")
-                        aangeverNr = new BtwNumber(aangever.BTWnr_aangever);
-                    string aangeverNrDigits = aangeverNr.GetBtwNrDigits();
-
-
-                    BTWintralistingXmlBuilder xmlBuilder = new BTWintralistingXmlBuilder(intraConsignment);
-                    // Same folder and naming as the VAT return but prefixed BtwIntralisting; a
-                    // second run in the same second for the same number overwrites the file.
-                    string filetoPath = xmlPath.TrimEnd('\\', '\t', '\n', '\r') + @"\BtwIntralisting-" + aangeverNrDigits + @"-" + intraConsignment.RepresentativeReference + @".xml";
-                    using (FileStream fs = new FileStream(filetoPath, FileMode.Create, FileAccess.ReadWrite))
-                    {
-                        xmlBuilder.Build(fs);
-                        // Takes the still-open stream, so it has to sit after Build, inside the using.
-                        xmlBuilder.Validate(fs);
-                    }
-                    foreach (BTWintralistingDataSet.BTWintralistingRow btwListing in bTWListings)
-                        btwListing.Verwerkt = true;
-                    aangever.LaatsteAangifteBestand = filetoPath;
+                    xmlBuilder.Build(fs);
+                    // Takes the still-open stream, so it has to sit after Build, inside the using.
+                    xmlBuilder.Validate(fs);
                 }
+                foreach (BTWintralistingDataSet.BTWintralistingRow btwListing in bTWListings)
+                    btwListing.Verwerkt = true;
+                aangever.LaatsteAangifteBestand = filetoPath;
 
             }
             catch (Exception e)
@@ -160,8 +158,7 @@ namespace Dordarel.Intervat.XML2
             representative.CountryCode = btwNr.GetBtwNr_IsoCode();
             representative.EmailAddress = aangever.eMail;
             // Keeps digit characters only, e.g. "+32 (0)9 123.45.67" becomes "32091234567".
-            string telefoonnr = aangever.Telefoonnr.ToCharArray().ToList().Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
-            representative.Phone = telefoonnr;
+            representative.Phone = aangever.Telefoonnr.Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
 
 
             return representative;
@@ -199,11 +196,10 @@ namespace Dordarel.Intervat.XML2
                 declarant.EmailAddress = btwListing.eMail;
             if (!btwListing.IsTelefoonnrNull() && btwListing.Telefoonnr != "")
             {
-                string telefoonnr = btwListing.Telefoonnr.ToCharArray().ToList().Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
-                declarant.Phone = telefoonnr;
+                declarant.Phone = btwListing.Telefoonnr.Where(el => char.IsNumber(el)).Aggregate("", (current, c) => current + c);
             }
             listing.Declarant = declarant;
-            listing.Period = BuildDPeriode(btwListing);
+            listing.Period = BuildPeriode(btwListing);
             listing.Comment = btwListing.Comment;
             listing.SequenceNumber = recNum.ToString();
 
@@ -215,7 +211,7 @@ namespace Dordarel.Intervat.XML2
         /// Exactly one of quarter (1–4) or month (1–12) must be set; out-of-range values count as
         /// absent, and a negative year throws OverflowException.
         /// </summary>
-        private IntraPeriod_Type BuildDPeriode(BTWintralistingDataSet.BTWintralistingRow row)
+        private IntraPeriod_Type BuildPeriode(BTWintralistingDataSet.BTWintralistingRow row)
         {
             IntraPeriod_Type IntraPeriod = new IntraPeriod_Type();
             int voldoet = 0;
@@ -236,7 +232,7 @@ namespace Dordarel.Intervat.XML2
                 throw new ArgumentException("Intralisting bevat zowel kwartaal als maand");
 
             if (!row.IsJaarNull())
-                IntraPeriod.Year = IntraPeriod.Year = Convert.ToUInt64(row.Jaar.ToString());
+                IntraPeriod.Year = Convert.ToUInt64(row.Jaar);
             else
                 throw new ArgumentException("Intralisting bevat geen jaar");
 
